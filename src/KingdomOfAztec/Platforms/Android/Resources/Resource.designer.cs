@@ -1,0 +1,10 @@
+namespace KingdomOfAztec
+{
+	public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+	{
+		public Resource() : 
+				base()
+		{
+		}
+	}
+}

@@ -1,0 +1,46 @@
+using KingdomOfAztec.Models;
+using KingdomOfAztec.Services.Interfaces;
+using System.Net.Http.Headers;
+using System.Text.Json;
+
+namespace KingdomOfAztec.Services.Implementation
+{
+    public class BannerCaller : IBannerCaller
+    {
+        private BannerModel _lastCalledBannerData;
+        private string _workingLink = "https://banners.example/offPath";
+        public BannerModel LastCalledBannerData { get => _lastCalledBannerData; set => _lastCalledBannerData = value; }
+
+        public async Task<BannerModel> CallForBannerData()
+        {
+            try
+            {
+                BannerModel? adData;
+                using (HttpClient client = new())
+                {
+                    client.Timeout = TimeSpan.FromSeconds(10);
+                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("*/*"));
+                    var callResult = await client.GetAsync(_workingLink);
+
+                    var callMakingResult = await callResult.Content.ReadAsStringAsync();
+
+                    adData = JsonSerializer.Deserialize<BannerModel>(callMakingResult);
+
+                    var bannerData = await client.GetByteArrayAsync(adData.Source);
+
+                    var stream = new MemoryStream(bannerData);
+
+                    adData.BannerSource = ImageSource.FromStream(() => stream);
+                }
+
+                LastCalledBannerData = adData;
+
+                return adData;
+            }
+            catch (Exception)
+            {
+                return default;
+            }
+        }
+    }
+}

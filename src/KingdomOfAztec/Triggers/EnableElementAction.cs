@@ -1,0 +1,20 @@
+using AlohaKit.Animations;
+
+namespace KingdomOfAztec.Triggers
+{
+    public class EnableElementAction : TriggerAction<VisualElement>
+    {
+        public VisualElement Target { get; set; }
+
+        protected async override void Invoke(VisualElement sender)
+        {
+            Target.IsEnabled = true;
+            await Target.Animate(new FadeToAnimation
+            {
+                Easing = EasingType.CubicInOut,
+                Duration = "250",
+                Opacity = 1
+            });
+        }
+    }
+}

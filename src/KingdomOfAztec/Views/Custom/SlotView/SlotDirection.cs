@@ -1,0 +1,10 @@
+namespace KingdomOfAztec.Views.Custom.SlotView
+{
+    public enum SlotDirection
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
