@@ -1,13 +1,29 @@
-using Android.Content;
-using KingdomOfAztec.Services.Interfaces;
-using Microsoft.Maui.Controls.PlatformConfiguration;
+using Android.App;
+using Android.Content.PM;
 
 namespace KingdomOfAztec.Platforms.Android.NativeServices
 {
-    public class DeviceOrientationService : IDeviceOrientationService
+    public class DeviceOrientationService
     {
-        public void LoockOrientation(DeviceOrientation deviceOrientation)
+        private static readonly IReadOnlyDictionary<DisplayOrientation, ScreenOrientation> _androidDisplayOrientationMap = new Dictionary<DisplayOrientation, ScreenOrientation>
         {
+            [DisplayOrientation.Portrait] = ScreenOrientation.Portrait,
+            [DisplayOrientation.Landscape] = ScreenOrientation.Landscape
+        };
+
+        public async Task SetDeviceOrientation(DisplayOrientation displayOrientation)
+        {
+            var activity = Microsoft.Maui.ApplicationModel.ActivityStateManager.Default.GetCurrentActivity();
+
+            if (activity is not null)
+            {
+                if (_androidDisplayOrientationMap.TryGetValue(displayOrientation, out ScreenOrientation androidLandscape))
+                {
+                    activity.RequestedOrientation = androidLandscape;
+                }
+            }
+
+            await Task.Delay(100);
         }
     }
 }
