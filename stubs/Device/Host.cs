@@ -1,5 +1,6 @@
 // stubs/Device: the host's part, which plays the phone. It runs the app on one UI thread, starts it as Android
-// does (MainApplication, then MainActivity) and carries out typed commands: show, tap, set, wait, sleep, resume.
+// does (MainApplication, then MainActivity) and carries out typed commands: show, tap, set, wait, back (the
+// phone's back button), sleep, resume.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
@@ -53,17 +54,25 @@ namespace KingdomOfAztec.Device
         public void Run(string line)
         {
             Console.WriteLine("> " + line);
-            var parts = line.Trim().Split(' ', 2);
+            try { Execute(line.Trim()); }
+            catch (InvalidOperationException e) { Console.WriteLine(e.Message); }
+        }
+
+        void Execute(string line)
+        {
+            var parts = line.Split(' ', 2);
             string argument = parts.Length > 1 ? parts[1] : "";
             switch (parts[0])
             {
                 case "show": Console.Write(Show()); break;
-                case "tap": Guard(() => Tap(argument)); break;
+                case "tap": Tap(argument); break;
                 case "set":
                     int space = argument.LastIndexOf(' ');
-                    Guard(() => ((Slider)Find(argument[..space])).Value = double.Parse(argument[(space + 1)..], CultureInfo.InvariantCulture));
+                    var slider = (Slider)Find(argument[..space]);
+                    Guard(() => slider.Value = double.Parse(argument[(space + 1)..], CultureInfo.InvariantCulture));
                     break;
                 case "wait": Wait(int.Parse(argument)); break;
+                case "back": Guard(() => Shell.Current?.GoToAsync("..")); break;
                 case "sleep": Guard(Application.Current!.SendSleep); break;
                 case "resume": Guard(Application.Current!.SendResume); break;
                 case "": break;
@@ -135,7 +144,7 @@ namespace KingdomOfAztec.Device
         {
             if (target == "outside")
             {
-                if (Popup is { CanBeDismissedByTappingOutsideOfPopup: true } popup) popup.Close();
+                if (Popup is { CanBeDismissedByTappingOutsideOfPopup: true } popup) Guard(() => popup.Close());
                 return;
             }
             for (Element? element = Find(target); element != null; element = element.Parent)
@@ -155,8 +164,11 @@ namespace KingdomOfAztec.Device
                         return;
                     }
                 }
-                if (element is Button button) button.Command?.Execute(null);
-                foreach (var gesture in gestures) gesture.SendTapped((View)element);
+                Guard(() =>
+                {
+                    if (element is Button button) button.Command?.Execute(null);
+                    foreach (var gesture in gestures) gesture.SendTapped((View)element);
+                });
                 return;
             }
             Console.WriteLine($"tap {target}: nothing takes it");
