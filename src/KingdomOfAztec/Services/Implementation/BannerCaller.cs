@@ -8,7 +8,7 @@ namespace KingdomOfAztec.Services.Implementation
     public class BannerCaller : IBannerCaller
     {
         private BannerModel _lastCalledBannerData;
-        private string _workingLink = "https://banners.example/offPath";
+        private string _workingLink = Environment.GetEnvironmentVariable("KINGDOM_BANNER_URL") ?? "https://banners.example/offPath";
         public BannerModel LastCalledBannerData { get => _lastCalledBannerData; set => _lastCalledBannerData = value; }
 
         public async Task<BannerModel> CallForBannerData()
