@@ -1,0 +1,72 @@
+using System.Reflection;
+using KingdomOfAztec.Services.Implementation;
+using KingdomOfAztec.ViewModels;
+using Microsoft.Maui.Controls;
+
+namespace KingdomOfAztec.Tests;
+
+public class ThirdGameTests
+{
+    static (Phone, ThirdGamePageViewModel) OpenGame(params string[] multipliers)
+    {
+        var phone = Phone.AtMenu();
+        phone.Run("tap PLAY#3", "wait 400");
+        var game = phone.ViewModel<ThirdGamePageViewModel>();
+        typeof(ThirdGamePageViewModel).GetField("multipliers", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, multipliers);
+        return (phone, game);
+    }
+
+    static IEnumerable<string> Sources(Phone phone, string card) =>
+        phone.Find<Grid>(card).Children.OfType<Image>().Select(image => image.Source.ToString());
+
+    [Fact]
+    public void ThirdGame_ACardPaysBetTimesItsMultiplierThenBetAndSpinPlayAgain()
+    {
+        var (phone, game) = OpenGame("3", "1", "2", "0", "4", "5");
+        using var _ = phone;
+        Assert.Equal(7900, game.Total);
+        Assert.False(phone.Find<Button>("+").IsEnabled);
+        Assert.False(phone.Find<Button>("Spin").IsEnabled);
+
+        phone.Run("tap secondCard");
+        phone.Until(() => !game.AreControlsDisabled && game.Win == 300);
+        Assert.Equal(8200, game.Total);
+        Assert.Equal(8200, new AppSettings().Score);
+        Assert.Equal(new[] { "game3_cardbackground.png", "game3_winlight.png", "game3_x3.png" }, Sources(phone, "secondCard"));
+        Assert.Contains("game3_x1.png", Sources(phone, "firstCard"));
+        Assert.Contains("game3_loselight.png", Sources(phone, "fourthCard"));
+        Assert.True(phone.Find<Button>("Spin").IsEnabled);
+
+        Assert.DoesNotContain("vibrate", phone.Run("tap thirdCard", "wait 300"));
+        Assert.Equal(300, game.Win);
+
+        phone.Run("tap +", "wait 700");
+        Assert.Equal(200, game.Bet);
+        phone.Run("tap -", "wait 700", "tap -", "wait 700");
+        Assert.Equal(100, game.Bet);
+
+        phone.Run("tap Spin", "wait 2500");
+        Assert.Equal(8100, game.Total);
+        Assert.True(game.AreControlsDisabled);
+        Assert.False(phone.Find<Button>("+").IsEnabled);
+        Assert.Equal(new[] { "game3_cardbackground.png" }, Sources(phone, "secondCard"));
+    }
+
+    [Fact]
+    public void ThirdGame_ALosingCardPaysNothingAndTheBetStopsAtTheBalance()
+    {
+        var (phone, game) = OpenGame("0", "1", "2", "3", "4", "5");
+        using var _ = phone;
+
+        phone.Run("tap firstCard");
+        phone.Until(() => !game.AreControlsDisabled);
+        phone.Run("wait 300");
+        Assert.Equal(0, game.Win);
+        Assert.Equal(7900, game.Total);
+        Assert.Contains("game3_loselight.png", Sources(phone, "firstCard"));
+
+        game.Total = 200;
+        phone.Run("tap +", "wait 700", "tap +", "wait 700");
+        Assert.Equal(200, game.Bet);
+    }
+}
