@@ -16,7 +16,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Landscape = 0, Portrait = 1 }
 
     [Flags]
     public enum ConfigChanges { Orientation = 0x80, ScreenLayout = 0x100, UiMode = 0x200, ScreenSize = 0x400, SmallestScreenSize = 0x800, Density = 0x1000 }
@@ -49,7 +49,7 @@ namespace Android.Views
 {
     [Flags]
     public enum WindowManagerFlags { LayoutNoLimits = 0x200 }
-    public enum LayoutInDisplayCutoutMode { Default, ShortEdges }
+    public enum LayoutInDisplayCutoutMode { ShortEdges = 1 }
     public enum WindowInsetsControllerBehavior { ShowTransientBarsBySwipe = 2 }
 
     public class View { }
@@ -63,8 +63,7 @@ namespace Android.Views
     {
         public WindowManagerLayoutParams Attributes { get; } = new();
         public View DecorView { get; } = new();
-        public WindowManagerFlags Flags { get; private set; }
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+        public void AddFlags(WindowManagerFlags flags) { }
     }
 }
 
@@ -112,11 +111,7 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int r, int g, int b, int a) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
-        public byte A { get; }
+        public Color(int r, int g, int b, int a) { }
     }
 
     public class Shader
@@ -126,18 +121,12 @@ namespace Android.Graphics
 
     public sealed class LinearGradient : Shader
     {
-        public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile)
-        {
-            Color0 = color0; Color1 = color1;
-        }
-        public Color Color0 { get; }
-        public Color Color1 { get; }
+        public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile) { }
     }
 
     public sealed class Paint
     {
-        public Shader Shader { get; private set; }
-        public Shader SetShader(Shader shader) => Shader = shader;
+        public Shader SetShader(Shader shader) => shader;
     }
 }
 
@@ -156,8 +145,7 @@ namespace AndroidX.Core.View
     public sealed class WindowInsetsControllerCompat
     {
         public int SystemBarsBehavior { get; set; }
-        public int HiddenTypes { get; private set; }
-        public void Hide(int types) => HiddenTypes |= types;
+        public void Hide(int types) { }
     }
 
     public static class WindowInsetsCompat
@@ -179,9 +167,7 @@ namespace Microsoft.Maui.Controls.Platform
 {
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement) { OldElement = oldElement; NewElement = newElement; }
-        public TElement OldElement { get; }
-        public TElement NewElement { get; }
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement) { }
     }
 }
 

@@ -48,7 +48,7 @@ namespace Microsoft.Maui.Storage
 
 namespace Microsoft.Maui.Devices
 {
-    public enum DisplayOrientation { Unknown, Portrait, Landscape }
+    public enum DisplayOrientation { Portrait = 1, Landscape = 2 }
 
     public static class Vibration
     {

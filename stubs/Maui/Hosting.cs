@@ -14,7 +14,6 @@ namespace Microsoft.Maui
     {
         static IPlatformApplication Current { get; set; }
         IServiceProvider Services { get; }
-        IApplication Application { get; }
     }
 
     public abstract class MauiApplication : Android.App.Application, IPlatformApplication
@@ -22,7 +21,6 @@ namespace Microsoft.Maui
         protected MauiApplication(IntPtr handle, JniHandleOwnership ownership) : base(handle, ownership) { }
 
         public IServiceProvider Services { get; private set; }
-        public IApplication Application { get; private set; }
 
         protected abstract MauiApp CreateMauiApp();
 
@@ -30,7 +28,7 @@ namespace Microsoft.Maui
         {
             IPlatformApplication.Current = this;
             Services = CreateMauiApp().Services;
-            Application = Services.GetRequiredService<IApplication>();
+            Services.GetRequiredService<IApplication>();
             base.OnCreate();
         }
     }
@@ -69,9 +67,9 @@ namespace Microsoft.Maui.Hosting
     public sealed class MauiAppBuilder
     {
         sealed class Handlers : Dictionary<Type, Type>, IMauiHandlersCollection { }
-        sealed class Fonts : List<string>, IFontCollection
+        sealed class Fonts : IFontCollection
         {
-            public IFontCollection AddFont(string filename, string alias = null) { Add(filename); return this; }
+            public IFontCollection AddFont(string filename, string alias = null) => this;
         }
 
         internal readonly IMauiHandlersCollection HandlerCollection = new Handlers();

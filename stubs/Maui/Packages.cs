@@ -7,7 +7,7 @@ using Microsoft.Maui.Hosting;
 
 namespace AlohaKit.Animations
 {
-    public enum EasingType { Linear, SinIn, SinOut, SinInOut, CubicIn, CubicOut, CubicInOut, SpringIn, SpringOut }
+    public enum EasingType { SinInOut, CubicOut, CubicInOut, SpringOut }
 
     public abstract class AnimationBase : BindableObject
     {
@@ -54,7 +54,7 @@ namespace AlohaKit.Animations
 
     public class FlipAnimation : AnimationBase
     {
-        public enum FlipDirection { Left, Right, OneEighty }
+        public enum FlipDirection { Left, OneEighty }
         public FlipDirection Direction { get; set; }
         protected override Task BeginAnimation() => Tween.Run(Length, _ => { });
     }

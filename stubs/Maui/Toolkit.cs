@@ -11,7 +11,7 @@ using Microsoft.Maui.Hosting;
 
 namespace CommunityToolkit.Maui.Core
 {
-    public enum ToastDuration { Short, Long }
+    public enum ToastDuration { Short }
 
     public interface IToast
     {

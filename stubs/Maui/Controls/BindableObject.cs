@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace Microsoft.Maui.Controls
 {
-    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+    public enum BindingMode { Default, TwoWay, OneWay }
 
     public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
 
@@ -15,20 +15,18 @@ namespace Microsoft.Maui.Controls
     {
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
-        public Type DeclaringType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
         internal BindingPropertyChangedDelegate Changed;
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
-            BindingMode defaultBindingMode = BindingMode.OneWay, object validateValue = null, BindingPropertyChangedDelegate propertyChanged = null)
+            BindingMode defaultBindingMode = BindingMode.OneWay, BindingPropertyChangedDelegate propertyChanged = null)
         {
             if (defaultValue == null && returnType.IsValueType)
                 defaultValue = Activator.CreateInstance(returnType);
             return new BindableProperty
             {
-                PropertyName = propertyName, ReturnType = returnType, DeclaringType = declaringType,
-                DefaultValue = defaultValue, DefaultBindingMode = defaultBindingMode, Changed = propertyChanged
+                PropertyName = propertyName, ReturnType = returnType, DefaultValue = defaultValue, DefaultBindingMode = defaultBindingMode, Changed = propertyChanged
             };
         }
     }
@@ -39,19 +37,13 @@ namespace Microsoft.Maui.Controls
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public abstract class BindingBase
-    {
-        public BindingMode Mode { get; set; }
-    }
+    public abstract class BindingBase { }
 
     public sealed class Binding : BindingBase
     {
-        public Binding() { }
-        public Binding(string path) { Path = path; }
         public string Path { get; set; } = ".";
         public object Source { get; set; }
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
     }
 
     // One live binding: reads Path from its source, follows the source's PropertyChanged and hands the value on.
@@ -85,7 +77,7 @@ namespace Microsoft.Maui.Controls
             if (source == null) return;
             object value = binding.Path == "." ? source : SourceProperty?.GetValue(source);
             if (binding.Converter != null)
-                value = binding.Converter.Convert(value, typeof(object), binding.ConverterParameter, CultureInfo.CurrentCulture);
+                value = binding.Converter.Convert(value, typeof(object), null, CultureInfo.CurrentCulture);
             push(value);
         }
 
@@ -148,7 +140,7 @@ namespace Microsoft.Maui.Controls
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
-            var mode = binding.Mode == BindingMode.Default ? targetProperty.DefaultBindingMode : binding.Mode;
+            var mode = targetProperty.DefaultBindingMode;
             var expression = new BindingExpression((Binding)binding, value =>
             {
                 pushing = true;

@@ -12,19 +12,14 @@ namespace Microsoft.Maui
 
     public struct Thickness
     {
-        public Thickness(double uniformSize) : this(uniformSize, uniformSize, uniformSize, uniformSize) { }
-        public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        public double Left { get; set; }
-        public double Top { get; set; }
-        public double Right { get; set; }
-        public double Bottom { get; set; }
+        public Thickness(double uniformSize) { }
         public static implicit operator Thickness(double uniformSize) => new(uniformSize);
     }
 }
 
 namespace Microsoft.Maui.Controls
 {
-    public enum Aspect { AspectFit, AspectFill, Fill, Center }
+    public enum Aspect { AspectFit, AspectFill, Fill }
 
     public class Element : BindableObject
     {
@@ -190,8 +185,7 @@ namespace Microsoft.Maui.Controls
 
     public sealed class TappedEventArgs : EventArgs
     {
-        public TappedEventArgs(object parameter) { Parameter = parameter; }
-        public object Parameter { get; }
+        public TappedEventArgs(object parameter) { }
     }
 
     public class TapGestureRecognizer : Element, IGestureRecognizer
@@ -245,8 +239,7 @@ namespace Microsoft.Maui.Controls
         BindingExpression expression;
         bool active;
 
-        public DataTrigger(Type targetType) { TargetType = targetType; }
-        public Type TargetType { get; }
+        public DataTrigger(Type targetType) { }
         public BindingBase Binding { get; set; }
         public object Value { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
@@ -287,7 +280,6 @@ namespace Microsoft.Maui.Controls
     {
         readonly Func<object> create;
         public DataTemplate(Type type) { create = () => AppServices.Create(type); }
-        public DataTemplate(Func<object> loadTemplate) { create = loadTemplate; }
         public object CreateContent() => create();
     }
 
@@ -295,7 +287,6 @@ namespace Microsoft.Maui.Controls
     {
         readonly Action<object> execute;
         public Command(Action execute) { this.execute = _ => execute(); }
-        public Command(Action<object> execute) { this.execute = execute; }
         public event EventHandler CanExecuteChanged { add { } remove { } }
         public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => execute(parameter);

@@ -113,8 +113,6 @@ namespace Microsoft.Maui.Controls
 
         internal static Type Find(string name) =>
             routes.First(route => route.Key.Split('/').Last() == name).Value;
-
-        internal static void Clear() => routes.Clear();
     }
 
     public class Application : Element, IApplication

@@ -57,12 +57,6 @@ namespace Microsoft.Maui.Controls.Xaml
             if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             if (type == typeof(ImageSource)) return ImageSource.FromFile(text);
             if (type == typeof(Color)) return text.StartsWith("#") ? Color.FromArgb(text) : typeof(Colors).GetField(text).GetValue(null);
-            if (type == typeof(Thickness))
-            {
-                var parts = text.Split(',').Select(part => double.Parse(part, CultureInfo.InvariantCulture)).ToArray();
-                return parts.Length == 1 ? new Thickness(parts[0]) : parts.Length == 2
-                    ? new Thickness(parts[0], parts[1], parts[0], parts[1]) : new Thickness(parts[0], parts[1], parts[2], parts[3]);
-            }
             var member = type.GetField(text, BindingFlags.Public | BindingFlags.Static);
             if (member != null && type.IsAssignableFrom(member.FieldType)) return member.GetValue(null);
             throw new FormatException($"{text} is no {type.Name}");
@@ -296,8 +290,6 @@ namespace Microsoft.Maui.Controls.Xaml
                             case "Path": binding.Path = valueText; break;
                             case "Source": binding.Source = value; break;
                             case "Converter": binding.Converter = (IValueConverter)value; break;
-                            case "ConverterParameter": binding.ConverterParameter = value; break;
-                            case "Mode": binding.Mode = Enum.Parse<BindingMode>(valueText); break;
                         }
                     }
                     return binding;
@@ -313,13 +305,8 @@ namespace Microsoft.Maui.Controls.Xaml
                     return FindResource(arguments[0]);
                 case "DataTemplate":
                     return new DataTemplate(FindType(arguments[0]));
-                case "x:Type":
-                    return FindType(arguments[0]);
-                case "x:Null":
-                    return null;
                 default:
-                    var type = FindType(name);
-                    return type == null ? null : Activator.CreateInstance(type);
+                    return null;
             }
         }
 
