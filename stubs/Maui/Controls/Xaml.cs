@@ -57,8 +57,6 @@ namespace Microsoft.Maui.Controls.Xaml
             if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             if (type == typeof(ImageSource)) return ImageSource.FromFile(text);
             if (type == typeof(Color)) return text.StartsWith("#") ? Color.FromArgb(text) : typeof(Colors).GetField(text).GetValue(null);
-            var member = type.GetField(text, BindingFlags.Public | BindingFlags.Static);
-            if (member != null && type.IsAssignableFrom(member.FieldType)) return member.GetValue(null);
             throw new FormatException($"{text} is no {type.Name}");
         }
     }
