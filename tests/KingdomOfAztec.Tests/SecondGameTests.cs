@@ -39,6 +39,7 @@ public class SecondGameTests
         Assert.Equal(8000, game.Total);
         phone.Run("tap game2_turboon");
         Assert.True(game.IsTurboOn);
+        Assert.Contains("[game2_turbooff]", phone.Run("show"));
 
         phone.Run("tap game2_respin_btn", "wait 300");
         Assert.Equal(7900, game.Total);

@@ -24,6 +24,7 @@ public class StartTests
     {
         using var phone = new Phone();
         phone.Until(() => phone.Page is HelperPage);
+        Assert.Matches(@"carouselHelper\n +Image \[helper_first.png\]\n +Image \[helper_second.png\]", phone.Run("show"));
 
         phone.Run("tap Start");
 

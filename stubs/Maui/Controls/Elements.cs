@@ -1,5 +1,6 @@
 // Stand-in for MAUI's element tree (Microsoft.Maui.Controls): the views, layouts, gestures and triggers
 // that the app's code and XAML use. Own code; it holds values and runs the app's logic, and draws nothing.
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Microsoft.Maui.Graphics;
@@ -123,7 +124,32 @@ namespace Microsoft.Maui.Controls
     public class StackLayout : Layout { }
     public class VerticalStackLayout : Layout { }
     public class HorizontalStackLayout : Layout { }
-    public class CarouselView : View { }
+
+    // Holds one view per item of ItemsSource, made from ItemTemplate with the item as its BindingContext.
+    public class CarouselView : View
+    {
+        readonly List<View> items = new();
+        IEnumerable itemsSource;
+        DataTemplate itemTemplate;
+
+        public IEnumerable ItemsSource { get => itemsSource; set { itemsSource = value; Build(); } }
+        public DataTemplate ItemTemplate { get => itemTemplate; set { itemTemplate = value; Build(); } }
+
+        void Build()
+        {
+            items.Clear();
+            if (itemsSource == null || itemTemplate == null) return;
+            foreach (var item in itemsSource)
+            {
+                var view = (View)itemTemplate.CreateContent();
+                view.BindingContext = item;
+                Adopt(view);
+                items.Add(view);
+            }
+        }
+
+        internal override IEnumerable<BindableObject> Dependents => base.Dependents.Concat(items);
+    }
 
     public class Border : View
     {
@@ -231,10 +257,10 @@ namespace Microsoft.Maui.Controls
     }
 
     // Watches its binding in the element's BindingContext; on a match it sets its Setters and runs EnterActions,
-    // when the match ends it puts the old values back and runs ExitActions.
+    // when the match ends it puts the old values back where its own still stand, and runs ExitActions.
     public sealed class DataTrigger : TriggerBase
     {
-        readonly Dictionary<BindableProperty, object> saved = new();
+        readonly Dictionary<BindableProperty, (object old, object mine)> saved = new();
         VisualElement element;
         BindingExpression expression;
         bool active;
@@ -262,10 +288,12 @@ namespace Microsoft.Maui.Controls
             {
                 if (match)
                 {
-                    saved[setter.Property] = element.GetValue(setter.Property);
+                    var old = element.GetValue(setter.Property);
                     element.SetValue(setter.Property, setter.Value);
+                    saved[setter.Property] = (old, element.GetValue(setter.Property));
                 }
-                else element.SetValue(setter.Property, saved[setter.Property]);
+                else if (Equals(element.GetValue(setter.Property), saved[setter.Property].mine))
+                    element.SetValue(setter.Property, saved[setter.Property].old);
             }
             foreach (var action in match ? EnterActions : ExitActions) action.DoInvoke(element);
         }
@@ -280,6 +308,7 @@ namespace Microsoft.Maui.Controls
     {
         readonly Func<object> create;
         public DataTemplate(Type type) { create = () => AppServices.Create(type); }
+        public DataTemplate(Func<object> loadTemplate) { create = loadTemplate; }
         public object CreateContent() => create();
     }
 

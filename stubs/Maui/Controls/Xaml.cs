@@ -115,8 +115,15 @@ namespace Microsoft.Maui.Controls.Xaml
 
         object Create(XElement element)
         {
+            if (element.Name.Namespace == X)
+                return element.Name.LocalName == "Array" ? element.Elements().Select(Create).ToArray() : element.Value;
             var type = FindType(element.Name.NamespaceName, element.Name.LocalName);
             if (type == null) return null;
+            if (type == typeof(DataTemplate))
+            {
+                var content = element.Elements().Single();
+                return new DataTemplate(() => Create(content));
+            }
             var saved = (targetType, current);
             current = element;
             var targetTypeName = (string)element.Attribute("TargetType");
@@ -188,6 +195,9 @@ namespace Microsoft.Maui.Controls.Xaml
                     break;
                 case Shell shell:
                     shell.Items.Add((ShellContent)value);
+                    break;
+                case DataTrigger trigger:
+                    trigger.Setters.Add((Setter)value);
                     break;
                 default:
                     target.GetType().GetProperty("Content")?.SetValue(target, value);
