@@ -1,5 +1,6 @@
 using System.Text.Json;
 using KingdomOfAztec.CustomRenders;
+using KingdomOfAztec.Services.Implementation;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
@@ -23,6 +24,7 @@ public class RewardTests
         phone.Run("tap Claim", "wait 800");
         Assert.True(Checked(phone, "first"));
         Assert.Contains("\"day\":2", phone.Preferences);
+        Assert.Equal(8500, new AppSettings().Score);
         Assert.Contains("\"prevGainTime\"", phone.Preferences);
 
         phone.Run("tap back.png", "wait 400", "tap prize.png", "wait 400");
@@ -31,6 +33,7 @@ public class RewardTests
         var stored = phone.Preferences;
         phone.Run("tap Claim", "wait 800");
         Assert.Equal(stored, phone.Preferences);
+        Assert.Equal(8500, new AppSettings().Score);
     }
 
     [Fact]

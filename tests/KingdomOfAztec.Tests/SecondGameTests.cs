@@ -78,5 +78,7 @@ public class SecondGameTests
         long win = wheel.Multiplier == 0 ? -200 : 950 * wheel.Multiplier;
         phone.Until(() => game.Win == win, 20000);
         Assert.Equal(7800 + Math.Max(win, 0), game.Total);
+        phone.Run("wait 100");
+        Assert.Equal(game.Total, new AppSettings().Score);
     }
 }

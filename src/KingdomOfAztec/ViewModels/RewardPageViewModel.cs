@@ -44,6 +44,7 @@ public class RewardPageViewModel : ViewModelBase
         
         Vibrate();
 
+        AppSettings.Score += new[] { 500, 1000, 2000, 3000, 4000, 5000, 10000 }[CurrentRewardDay - 1];
         if (CurrentRewardDay == 7)
         {
             CurrentRewardDay = 1;

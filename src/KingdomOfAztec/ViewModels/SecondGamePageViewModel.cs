@@ -495,6 +495,7 @@ namespace KingdomOfAztec.ViewModels
                         }
                     }
                 } // win
+                AppSettings.Score = Total;
             }
             catch (Exception)
             {
