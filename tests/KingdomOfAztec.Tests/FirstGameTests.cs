@@ -11,7 +11,7 @@ public class FirstGameTests
     static (Phone, FirstGamePageViewModel) OpenGame()
     {
         var phone = Phone.AtMenu();
-        Assert.Contains("orientation requested: Landscape", phone.Run("tap PLAY#1", "wait 400"));
+        Assert.Contains("orientation requested: Landscape", phone.RunTo<FirstGamePage>("tap PLAY#1"));
         return (phone, phone.ViewModel<FirstGamePageViewModel>());
     }
 
@@ -54,7 +54,7 @@ public class FirstGameTests
         var reel = phone.Find<SlotView>("firstSv").Children.Cast<Image>().Select(image => image.Source.ToString());
         Assert.Equal(new[] { "a", "b", "j" }, reel);
 
-        Assert.Contains("orientation requested: Portrait", phone.Run("back", "wait 400"));
+        Assert.Contains("orientation requested: Portrait", phone.RunTo<MenuPage>("back"));
     }
 
     [Fact]
@@ -87,17 +87,15 @@ public class FirstGameTests
         using var _ = phone;
         phone.Run("tap game1_up_btn", "wait 700");
 
-        Assert.Contains("orientation requested: Portrait", phone.Run("tap game1_info", "tap game1_info", "wait 400"));
-        Assert.IsType<FirstGameHelperPage>(phone.Page);
+        Assert.Contains("orientation requested: Portrait", phone.RunTo<FirstGameHelperPage>("tap game1_info", "tap game1_info"));
 
-        Assert.Contains("orientation requested: Landscape", phone.Run("tap back.png", "wait 400"));
+        Assert.Contains("orientation requested: Landscape", phone.RunTo<FirstGamePage>("tap back.png"));
         Assert.Same(game, phone.Page.BindingContext);
         Assert.Equal(7900, game.Total);
         Assert.Equal(200, game.Bet);
 
         phone.Run("tap SPIN", "wait 200", "tap game1_info", "wait 400");
         Assert.IsType<FirstGamePage>(phone.Page);
-        phone.Run("back", "wait 400");
-        Assert.IsType<MenuPage>(phone.Page);
+        phone.RunTo<MenuPage>("back");
     }
 }

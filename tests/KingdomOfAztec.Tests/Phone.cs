@@ -50,6 +50,15 @@ public sealed class Phone : IDisposable
         return output.ToString()[start..];
     }
 
+    // Runs typed commands, then waits for the page T to show, and returns what the phone printed meanwhile.
+    public string RunTo<T>(params string[] commands) where T : Page
+    {
+        int start = output.GetStringBuilder().Length;
+        Run(commands);
+        Until(() => Page is T);
+        return output.ToString()[start..];
+    }
+
     public void Until(Func<bool> condition, int timeout = 20000)
     {
         var clock = Stopwatch.StartNew();

@@ -17,7 +17,7 @@ public class RewardTests
     public void Reward_FirstVisitClaimsDayOneOnceADay()
     {
         using var phone = Phone.AtMenu();
-        phone.Run("tap prize.png", "wait 400");
+        phone.RunTo<Views.RewardPage>("tap prize.png");
         Assert.Equal(Highlight, phone.Find<GradientLabel>("Day 1").FirstColor);
         Assert.Equal(Highlight, phone.Find<GradientLabel>("+500").FirstColor);
 
@@ -27,7 +27,8 @@ public class RewardTests
         Assert.Equal(8500, new AppSettings().Score);
         Assert.Contains("\"prevGainTime\"", phone.Preferences);
 
-        phone.Run("tap back.png", "wait 400", "tap prize.png", "wait 400");
+        phone.RunTo<Views.MenuPage>("tap back.png");
+        phone.RunTo<Views.RewardPage>("tap prize.png");
         Assert.True(Checked(phone, "first"));
         Assert.False(Checked(phone, "second"));
         var stored = phone.Preferences;
@@ -41,7 +42,7 @@ public class RewardTests
     {
         var twoDaysAgo = JsonSerializer.Serialize(DateTime.Now.AddDays(-2));
         using var phone = Phone.AtMenu($"{{\"privacy\":true,\"day\":7,\"prevGainTime\":{twoDaysAgo}}}");
-        phone.Run("tap prize.png", "wait 400");
+        phone.RunTo<Views.RewardPage>("tap prize.png");
         Assert.Equal(Highlight, phone.Find<GradientLabel>("Day 7").FirstColor);
         Assert.All(new[] { "first", "second", "third", "fourth", "fifth", "sixth" }, day => Assert.True(Checked(phone, day)));
         Assert.False(Checked(phone, "seventh"));

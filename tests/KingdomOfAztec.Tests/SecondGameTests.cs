@@ -17,7 +17,7 @@ public class SecondGameTests
     static (Phone, SecondGamePageViewModel) OpenGame()
     {
         var phone = Phone.AtMenu();
-        phone.Run("tap PLAY#2", "wait 400");
+        phone.RunTo<Views.SecondGamePage>("tap PLAY#2");
         var game = phone.ViewModel<SecondGamePageViewModel>();
         List<string> Reel(int column)
         {
@@ -78,7 +78,6 @@ public class SecondGameTests
         long win = wheel.Multiplier == 0 ? -200 : 950 * wheel.Multiplier;
         phone.Until(() => game.Win == win, 20000);
         Assert.Equal(7800 + Math.Max(win, 0), game.Total);
-        phone.Run("wait 100");
-        Assert.Equal(game.Total, new AppSettings().Score);
+        phone.Until(() => new AppSettings().Score == game.Total);
     }
 }

@@ -10,7 +10,7 @@ public class SettingsTests
     public void Settings_SlidersSetVolumeAndVibrationAndResetRestoresTheScore()
     {
         using var phone = Phone.AtMenu();
-        Assert.Single(phone.Run("tap gear.png", "wait 400").Split("vibrate").Skip(1));
+        Assert.Single(phone.RunTo<SettingsPage>("tap gear.png").Split("vibrate").Skip(1));
         Assert.Equal(40, phone.Find<Slider>("volumeSlider").Value);
         Assert.Equal(40, phone.Find<Slider>("vibrationSlider").Value);
 
@@ -22,13 +22,12 @@ public class SettingsTests
         Assert.Contains("toast: The score was successfully reset to 8000!", phone.Run("tap Reset score"));
         Assert.Equal(8000, new AppSettings().Score);
 
-        Assert.Contains("vibrate 500 ms", phone.Run("tap back.png", "wait 400"));
-        Assert.IsType<MenuPage>(phone.Page);
-        phone.Run("tap gear.png", "wait 400");
+        Assert.Contains("vibrate 500 ms", phone.RunTo<MenuPage>("tap back.png"));
+        phone.RunTo<SettingsPage>("tap gear.png");
         Assert.Equal(5, phone.Find<Slider>("volumeSlider").Value);
         Assert.Equal(100, phone.Find<Slider>("vibrationSlider").Value);
 
         phone.Run("set vibrationSlider 0");
-        Assert.DoesNotContain("vibrate", phone.Run("tap back.png", "wait 400", "tap prize.png", "wait 400"));
+        Assert.DoesNotContain("vibrate", phone.RunTo<MenuPage>("tap back.png") + phone.RunTo<RewardPage>("tap prize.png"));
     }
 }

@@ -71,11 +71,10 @@ public class StartTests
         };
         foreach (var (button, page) in buttons)
         {
-            phone.Run($"tap {button}", $"tap {button}", "wait 400");
-            Assert.IsType(page, phone.Page);
+            phone.Run($"tap {button}", $"tap {button}");
+            phone.Until(() => page.IsInstanceOfType(phone.Page));
 
-            phone.Run(phone.Page is RewardPage or SettingsPage ? "tap back.png" : "back", "wait 400");
-            Assert.IsType<MenuPage>(phone.Page);
+            phone.RunTo<MenuPage>(phone.Page is RewardPage or SettingsPage ? "tap back.png" : "back");
         }
     }
 

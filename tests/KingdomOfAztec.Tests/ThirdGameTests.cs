@@ -10,7 +10,7 @@ public class ThirdGameTests
     static (Phone, ThirdGamePageViewModel) OpenGame(params string[] multipliers)
     {
         var phone = Phone.AtMenu();
-        phone.Run("tap PLAY#3", "wait 400");
+        phone.RunTo<Views.ThirdGamePage>("tap PLAY#3");
         var game = phone.ViewModel<ThirdGamePageViewModel>();
         typeof(ThirdGamePageViewModel).GetField("multipliers", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, multipliers);
         return (phone, game);
