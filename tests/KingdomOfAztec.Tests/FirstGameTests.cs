@@ -36,9 +36,9 @@ public class FirstGameTests
         var (phone, game) = OpenGame();
         using var _ = phone;
         Assert.Equal(7900, game.Total);
-        phone.Run("tap game1_up_btn", "wait 700");
+        phone.RunIdle(game, "tap game1_up_btn");
         Assert.Equal(200, game.Bet);
-        phone.Run("tap game1_betbtn", "wait 700");
+        phone.RunIdle(game, "tap game1_betbtn");
         Assert.Equal(100, game.Bet);
 
         SetWindow(game, "a k ten j q", "b b b a ten", "j q ws k a");
@@ -85,7 +85,7 @@ public class FirstGameTests
     {
         var (phone, game) = OpenGame();
         using var _ = phone;
-        phone.Run("tap game1_up_btn", "wait 700");
+        phone.RunIdle(game, "tap game1_up_btn");
 
         Assert.Contains("orientation requested: Portrait", phone.RunTo<FirstGameHelperPage>("tap game1_info", "tap game1_info"));
 

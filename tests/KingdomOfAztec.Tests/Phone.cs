@@ -59,6 +59,17 @@ public sealed class Phone : IDisposable
         return output.ToString()[start..];
     }
 
+    // Runs typed commands, each followed by a wait until the view model's own isBusy flag is down again.
+    public void RunIdle(object viewModel, params string[] commands)
+    {
+        var busy = viewModel.GetType().GetField("isBusy", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (var command in commands)
+        {
+            Run(command);
+            Until(() => !(bool)busy.GetValue(viewModel));
+        }
+    }
+
     public void Until(Func<bool> condition, int timeout = 20000)
     {
         var clock = Stopwatch.StartNew();

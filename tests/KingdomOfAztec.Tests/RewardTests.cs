@@ -21,9 +21,9 @@ public class RewardTests
         Assert.Equal(Highlight, phone.Find<GradientLabel>("Day 1").FirstColor);
         Assert.Equal(Highlight, phone.Find<GradientLabel>("+500").FirstColor);
 
-        phone.Run("tap Claim", "wait 800");
+        phone.Run("tap Claim");
+        phone.Until(() => phone.Preferences.Contains("\"day\":2"));
         Assert.True(Checked(phone, "first"));
-        Assert.Contains("\"day\":2", phone.Preferences);
         Assert.Equal(8500, new AppSettings().Score);
         Assert.Contains("\"prevGainTime\"", phone.Preferences);
 
@@ -47,10 +47,10 @@ public class RewardTests
         Assert.All(new[] { "first", "second", "third", "fourth", "fifth", "sixth" }, day => Assert.True(Checked(phone, day)));
         Assert.False(Checked(phone, "seventh"));
 
-        phone.Run("tap Claim", "wait 1000");
+        phone.Run("tap Claim");
+        phone.Until(() => phone.Preferences.Contains("\"day\":1"));
         Assert.True(Checked(phone, "seventh"));
         Assert.Equal(0, phone.Find<GradientLabel>("+10000").Opacity);
-        Assert.Contains("\"day\":1", phone.Preferences);
         Assert.IsType<Views.RewardPage>(phone.Page);
     }
 }

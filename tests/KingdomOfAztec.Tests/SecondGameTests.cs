@@ -60,12 +60,12 @@ public class SecondGameTests
         var (phone, game) = OpenGame();
         using var _ = phone;
         phone.Run("tap game2_betbtn", "wait 100");
-        Assert.IsType<ChangeBetPopup>(phone.Host.Popup);
-        phone.Run("tap game2_bet_plus", "wait 700");
+        var bet = Assert.IsType<ChangeBetPopup>(phone.Host.Popup).BindingContext;
+        phone.RunIdle(bet, "tap game2_bet_plus");
         Assert.Equal(200, new AppSettings().SecondGameBet);
-        phone.Run("tap game2_bet_minus", "wait 700", "tap game2_bet_minus", "wait 700");
+        phone.RunIdle(bet, "tap game2_bet_minus", "tap game2_bet_minus");
         Assert.Equal(100, new AppSettings().SecondGameBet);
-        phone.Run("tap game2_bet_plus", "wait 700", "tap outside");
+        phone.RunIdle(bet, "tap game2_bet_plus", "tap outside");
         Assert.Null(phone.Host.Popup);
 
         phone.Run("tap game2_respin_btn");

@@ -29,9 +29,8 @@ public class ThirdGameTests
         Assert.False(phone.Find<Button>("Spin").IsEnabled);
 
         phone.Run("tap secondCard");
-        phone.Until(() => !game.AreControlsDisabled && game.Win == 300);
+        phone.Until(() => !game.AreControlsDisabled && game.Win == 300 && new AppSettings().Score == 8200);
         Assert.Equal(8200, game.Total);
-        Assert.Equal(8200, new AppSettings().Score);
         Assert.Equal(new[] { "game3_cardbackground.png", "game3_winlight.png", "game3_x3.png" }, Sources(phone, "secondCard"));
         Assert.Contains("game3_x1.png", Sources(phone, "firstCard"));
         Assert.Contains("game3_loselight.png", Sources(phone, "fourthCard"));
@@ -40,16 +39,16 @@ public class ThirdGameTests
         Assert.DoesNotContain("vibrate", phone.Run("tap thirdCard", "wait 300"));
         Assert.Equal(300, game.Win);
 
-        phone.Run("tap +", "wait 700");
+        phone.RunIdle(game, "tap +");
         Assert.Equal(200, game.Bet);
-        phone.Run("tap -", "wait 700", "tap -", "wait 700");
+        phone.RunIdle(game, "tap -", "tap -");
         Assert.Equal(100, game.Bet);
 
-        phone.Run("tap Spin", "wait 2500");
+        phone.Run("tap Spin");
         Assert.Equal(8100, game.Total);
         Assert.True(game.AreControlsDisabled);
         Assert.False(phone.Find<Button>("+").IsEnabled);
-        Assert.Equal(new[] { "game3_cardbackground.png" }, Sources(phone, "secondCard"));
+        phone.Until(() => Sources(phone, "secondCard").SequenceEqual(new[] { "game3_cardbackground.png" }));
     }
 
     [Fact]
@@ -59,14 +58,13 @@ public class ThirdGameTests
         using var _ = phone;
 
         phone.Run("tap firstCard");
-        phone.Until(() => !game.AreControlsDisabled);
-        phone.Run("wait 300");
+        phone.Until(() => !game.AreControlsDisabled && new AppSettings().Score == 7900);
         Assert.Equal(0, game.Win);
         Assert.Equal(7900, game.Total);
         Assert.Contains("game3_loselight.png", Sources(phone, "firstCard"));
 
         game.Total = 200;
-        phone.Run("tap +", "wait 700", "tap +", "wait 700");
+        phone.RunIdle(game, "tap +", "tap +");
         Assert.Equal(200, game.Bet);
     }
 }
