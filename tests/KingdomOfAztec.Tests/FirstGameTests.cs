@@ -8,6 +8,8 @@ namespace KingdomOfAztec.Tests;
 
 public class FirstGameTests
 {
+    static readonly string[] Symbols = { "a", "b", "j", "k", "ten", "wild", "q", "ws" };
+
     static (Phone, FirstGamePageViewModel) OpenGame()
     {
         var phone = Phone.AtMenu();
@@ -21,7 +23,7 @@ public class FirstGameTests
         var cells = rows.Select(row => row.Split(' ')).ToArray();
         List<string> Reel(int column)
         {
-            var reel = Enumerable.Repeat(new[] { "a", "b", "j", "k", "ten", "wild", "q", "ws" }, 3).SelectMany(x => x).ToList();
+            var reel = Enumerable.Repeat(Symbols, 3).SelectMany(x => x).ToList();
             (reel[6], reel[5], reel[4]) = (cells[0][column], cells[1][column], cells[2][column]);
             return reel;
         }
@@ -36,6 +38,7 @@ public class FirstGameTests
         var (phone, game) = OpenGame();
         using var _ = phone;
         Assert.Equal(7900, game.Total);
+        Assert.NotEqual(Enumerable.Repeat(Symbols, 3).SelectMany(x => x), game.FirstSlotImages);
         phone.RunIdle(game, "tap game1_up_btn");
         Assert.Equal(200, game.Bet);
         phone.RunIdle(game, "tap game1_betbtn");
@@ -53,6 +56,7 @@ public class FirstGameTests
         Assert.Equal(8150, new AppSettings().Score);
         var reel = phone.Find<SlotView>("firstSv").Children.Cast<Image>().Select(image => image.Source.ToString());
         Assert.Equal(new[] { "a", "b", "j" }, reel);
+        Assert.Equal(24, game.FirstSlotImages.Count);
 
         Assert.Contains("orientation requested: Portrait", phone.RunTo<MenuPage>("back"));
     }

@@ -21,8 +21,9 @@ public class RewardTests
         Assert.Equal(Highlight, phone.Find<GradientLabel>("Day 1").FirstColor);
         Assert.Equal(Highlight, phone.Find<GradientLabel>("+500").FirstColor);
 
-        phone.Run("tap Claim");
+        phone.Run("tap Claim", "tap Claim");
         phone.Until(() => phone.Preferences.Contains("\"day\":2"));
+        phone.Run("tap Claim", "wait 800");
         Assert.True(Checked(phone, "first"));
         Assert.Equal(8500, new AppSettings().Score);
         Assert.Contains("\"prevGainTime\"", phone.Preferences);

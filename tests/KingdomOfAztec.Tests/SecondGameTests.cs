@@ -40,6 +40,7 @@ public class SecondGameTests
         phone.Run("tap game2_turboon");
         Assert.True(game.IsTurboOn);
         Assert.Contains("[game2_turbooff]", phone.Run("show"));
+        Assert.Equal(150, phone.Find<SlotView>("secondColumn").Duration);
 
         phone.Run("tap game2_respin_btn", "wait 300");
         Assert.Equal(7900, game.Total);
@@ -65,7 +66,8 @@ public class SecondGameTests
         Assert.Equal(200, new AppSettings().SecondGameBet);
         phone.RunIdle(bet, "tap game2_bet_minus", "tap game2_bet_minus");
         Assert.Equal(100, new AppSettings().SecondGameBet);
-        phone.RunIdle(bet, "tap game2_bet_plus", "tap outside");
+        new AppSettings().Score = 250;
+        phone.RunIdle(bet, "tap game2_bet_plus", "tap game2_bet_plus", "tap outside");
         Assert.Null(phone.Host.Popup);
 
         phone.Run("tap game2_respin_btn");

@@ -63,7 +63,7 @@ public class ThirdGameTests
         Assert.Equal(7900, game.Total);
         Assert.Contains("game3_loselight.png", Sources(phone, "firstCard"));
 
-        game.Total = 200;
+        game.Total = 250;
         phone.RunIdle(game, "tap +", "tap +");
         Assert.Equal(200, game.Bet);
     }

@@ -6,13 +6,13 @@ public class GradientLabel : Label
         BindableProperty.Create(
             nameof(FirstColor),
             typeof(Color),
-            typeof(Color));
+            typeof(GradientLabel));
 
     public static readonly BindableProperty SecondColorProperty =
         BindableProperty.Create(
             nameof(SecondColor),
             typeof(Color),
-            typeof(Color));
+            typeof(GradientLabel));
 
     public Color FirstColor
     {

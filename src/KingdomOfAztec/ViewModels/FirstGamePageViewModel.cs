@@ -165,6 +165,7 @@ public partial class FirstGamePageViewModel : ViewModelBase
 
     void InitImages(List<string> slot)
     {
+        slot.Clear();
         slot.Add("a");
         slot.Add("b");
         slot.Add("j");
@@ -193,7 +194,9 @@ public partial class FirstGamePageViewModel : ViewModelBase
         slot.Add("ws");
 
         Random rnd = new Random();
-        slot = slot.OrderBy(x => rnd.Next()).ToList();
+        List<string> shuffled = slot.OrderBy(x => rnd.Next()).ToList();
+        slot.Clear();
+        slot.AddRange(shuffled);
     }
 
     string[,] GetMappedValues()
@@ -364,7 +367,7 @@ public partial class FirstGamePageViewModel : ViewModelBase
             return;
         if (isBusy)
             return;
-        if (Bet == Total)
+        if (Bet + 100 > Total)
             return;
         isBusy = true;
         Vibrate();

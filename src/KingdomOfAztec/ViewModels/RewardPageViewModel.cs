@@ -12,6 +12,7 @@ public class RewardPageViewModel : ViewModelBase
     public Grid? ClaimingView { get; set; }
 
     private int _currentRewardDay;
+    private bool _isClaimed;
     
     public int CurrentRewardDay
     {
@@ -38,7 +39,8 @@ public class RewardPageViewModel : ViewModelBase
 
     private async void OnClaimReward()
     {
-        if (ClaimingView is null) return;
+        if (ClaimingView is null || _isClaimed) return;
+        _isClaimed = true;
         
         await AnimateDayView();
         

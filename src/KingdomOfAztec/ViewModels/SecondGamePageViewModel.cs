@@ -184,7 +184,7 @@ namespace KingdomOfAztec.ViewModels
         private void OnTurboModeUpdatedCommand()
         {
             IsTurboOn = !IsTurboOn;
-            SpinDuration = IsTurboOn ? 500 : 150;
+            SpinDuration = IsTurboOn ? 150 : 500;
         }
 
         private async void OnSpinClickedCommand()
@@ -329,7 +329,7 @@ namespace KingdomOfAztec.ViewModels
             {
                 if (!IsTurboOn)
                 {
-                    ShowBonusGame(value);
+                    await ShowBonusGame(value);
                 }
                 else
                 {
@@ -461,7 +461,7 @@ namespace KingdomOfAztec.ViewModels
             return maxLength;
         }
 
-        private async void ShowBonusGame(int value)
+        private async Task ShowBonusGame(int value)
         {
             try
             {
@@ -495,7 +495,6 @@ namespace KingdomOfAztec.ViewModels
                         }
                     }
                 } // win
-                AppSettings.Score = Total;
             }
             catch (Exception)
             {

@@ -243,7 +243,7 @@ public partial class ThirdGamePageViewModel : ViewModelBase
         if (isBusy)
             return;
 
-        if (Bet == Total)
+        if (Bet + 100 > Total)
             return;
 
         isBusy = true;

@@ -28,9 +28,7 @@ namespace KingdomOfAztec.Services.Implementation
 
                     var bannerData = await client.GetByteArrayAsync(adData.Source);
 
-                    var stream = new MemoryStream(bannerData);
-
-                    adData.BannerSource = ImageSource.FromStream(() => stream);
+                    adData.BannerSource = ImageSource.FromStream(() => new MemoryStream(bannerData));
                 }
 
                 LastCalledBannerData = adData;

@@ -24,7 +24,7 @@ namespace KingdomOfAztec.ViewModels.Popups
         {
             if (isBusy) return;
 
-            if (Bet == AppSettings.Score) return;
+            if (Bet + 100 > AppSettings.Score) return;
 
             isBusy = true;
 

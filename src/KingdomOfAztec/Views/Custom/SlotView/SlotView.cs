@@ -48,6 +48,9 @@ public class SlotView : VerticalStackLayout
     // Index in ImageSources of the image in the top row.
     private int _top;
 
+    // Counts the spins started, so that a spin stops when a newer one starts.
+    private int _spins;
+
     public List<string> ImageSources
     {
         get => (List<string>)GetValue(ImageSourcesProperty);
@@ -94,6 +97,7 @@ public class SlotView : VerticalStackLayout
 
     private async Task Spin()
     {
+        int spin = ++_spins;
         int step = Direction is SlotDirection.Down or SlotDirection.Right ? 1 : -1;
         int fastSteps = Duration / StepTime;
         int distance = Wrap((StopIndex + 1 - _top - step * (fastSteps + SlowSteps)) * step);
@@ -102,6 +106,8 @@ public class SlotView : VerticalStackLayout
         for (int i = 0; i < steps; i++)
         {
             await Task.Delay((int)(StepTime * Math.Pow(1 + Drag, Math.Max(0, i - (steps - SlowSteps)))));
+            if (spin != _spins)
+                return;
             _top = Wrap(_top + step);
             ShowWindow();
         }
