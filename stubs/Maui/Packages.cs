@@ -54,7 +54,7 @@ namespace AlohaKit.Animations
 
     public class FlipAnimation : AnimationBase
     {
-        public enum FlipDirection { Left, OneEighty }
+        public enum FlipDirection { Left, Right }
         public FlipDirection Direction { get; set; }
         protected override Task BeginAnimation() => Tween.Run(Length, _ => { });
     }

@@ -112,7 +112,7 @@ public partial class ThirdGamePageViewModel : ViewModelBase
         FlipAnimation flipAnimation = new()
         {
             Duration = "300",
-            Direction = FlipAnimation.FlipDirection.OneEighty,
+            Direction = FlipAnimation.FlipDirection.Right,
             Easing = EasingType.CubicInOut
         };
         card.Animate(flipAnimation);
