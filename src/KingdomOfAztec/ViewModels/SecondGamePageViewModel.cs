@@ -368,7 +368,7 @@ namespace KingdomOfAztec.ViewModels
 
         private async void OnBetClickedCommand()
         {
-            ChangeBetPopup popup = (ServicesHelper.GetService<ChangeBetPopup>());
+            ChangeBetPopup popup = ServicesHelper.GetService<ChangeBetPopup>();
             Application.Current.MainPage.ShowPopup(popup);
         }
 
@@ -466,7 +466,6 @@ namespace KingdomOfAztec.ViewModels
             try
             {
                 IsPopupVisible = true;
-                BonusGamePopupViewModel bonusGamePopupViewModel = (ServicesHelper.GetService<BonusGamePopupViewModel>());
                 object result = await _popupService.ShowPopupAsync<BonusGamePopupViewModel>();
                 IsPopupVisible = false;
                 int delay = 50;

@@ -19,8 +19,7 @@ public class SettingsPageViewModel : ViewModelBase
             if(_controller != null)
             {
                 AppSettings.VolumePower = value;
-                double doubleVal = value / 100d;
-                UpdateVolumeSettings(doubleVal); 
+                UpdateVolumeSettings(value / 100d);
             }
         }
     }

@@ -60,9 +60,8 @@ public partial class ThirdGamePageViewModel : ViewModelBase
 
     private void GenerateMultipliers()
     {
-        multipliers = values;
         Random rnd = new();
-        multipliers = multipliers.OrderBy(x => rnd.Next()).ToArray();
+        multipliers = values.OrderBy(x => rnd.Next()).ToArray();
     }
 
     private async void OnCardTappedCommand(object cardValue)
@@ -108,14 +107,13 @@ public partial class ThirdGamePageViewModel : ViewModelBase
 
     private async void AnimateCard(Grid cardRef)
     {
-        var card = cardRef;
         FlipAnimation flipAnimation = new()
         {
             Duration = "300",
             Direction = FlipAnimation.FlipDirection.Right,
             Easing = EasingType.CubicInOut
         };
-        card.Animate(flipAnimation);
+        cardRef.Animate(flipAnimation);
         var image = cardRef.Children.First() as Image;
         FadeToAnimation fadeToAnimation = new()
         {

@@ -19,7 +19,7 @@ public class ViewModelBase : ObservableObject
     {
         if(AppSettings.VibrationPower != 0)
         {
-            Vibration.Vibrate((double)(50 * AppSettings.VibrationPower/10));
+            Vibration.Vibrate(50 * AppSettings.VibrationPower/10);
         }
     }
 

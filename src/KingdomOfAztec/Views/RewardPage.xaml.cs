@@ -68,7 +68,7 @@ public partial class RewardPage : ContentPage
         base.OnAppearing();
         var dayValue = (BindingContext as RewardPageViewModel).CurrentRewardDay;
         if (dayValue != 8)
-            SetRewardAsUnClaimed(dayValue!);
+            SetRewardAsUnClaimed(dayValue);
         else
             SetRewardAsClaimed();
     }

@@ -18,10 +18,8 @@ public class BonusGamePopupViewModel : ViewModelBase
             return;
 
         isBusy = true;
-        AnimationBase randomRotateAnimation = GenerateSpinAnimation();
-        await WheelImage.Animate(randomRotateAnimation);
-        int multiplier = ChangeBalance();
-        Multiplier = multiplier;
+        await WheelImage.Animate(GenerateSpinAnimation());
+        Multiplier = ChangeBalance();
         isBusy = false;
     }
 
@@ -35,13 +33,12 @@ public class BonusGamePopupViewModel : ViewModelBase
             destinationAngle -= 10;
         acutalDegVal = (destinationAngle % 360 + acutalDegVal) % 360;
         int duration = random.Next(3500, 8000);
-        AnimationBase randomRotateAnimation = new RelRotateToAnimation()
+        return new RelRotateToAnimation()
         {
             Rotation = destinationAngle,
             Duration = $"{duration}",
             Easing = EasingType.SinInOut
         };
-        return randomRotateAnimation;
     }
 
     private int ChangeBalance()
