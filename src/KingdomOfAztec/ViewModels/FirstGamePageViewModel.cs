@@ -47,7 +47,7 @@ public partial class FirstGamePageViewModel : ViewModelBase
         Easing = EasingType.CubicInOut,
     };
 
-    private ScaleToAnimation showWinBackgroudn => new()
+    private ScaleToAnimation showWinBackground => new()
     {
         Delay = 50,
         Duration = "350",
@@ -230,33 +230,33 @@ public partial class FirstGamePageViewModel : ViewModelBase
     }
     int GetTempSum(string value)
     {
-        double multiplyer = lengthOfPath*0.5;
+        double multiplier = lengthOfPath*0.5;
         int sum = 0;
         switch (value)
         {
             case "a":
-                sum += (int)(Bet*(1+multiplyer));
+                sum += (int)(Bet*(1+multiplier));
                 break;
             case "b":
-                sum += (int)(Bet * (2 + multiplyer));
+                sum += (int)(Bet * (2 + multiplier));
                 break;
             case "q":
-                sum += (int)(Bet * (1.75 + multiplyer));
+                sum += (int)(Bet * (1.75 + multiplier));
                 break;
             case "k":
-                sum += (int)(Bet * (1.25 + multiplyer));
+                sum += (int)(Bet * (1.25 + multiplier));
                 break;
             case "wild":
-                sum += (int)(Bet * (6 + multiplyer));
+                sum += (int)(Bet * (6 + multiplier));
                 break;
             case "ws":
-                sum += (int)(Bet * (3 + multiplyer));
+                sum += (int)(Bet * (3 + multiplier));
                 break;
             case "ten":
-                sum += (int)(Bet * (4 + multiplyer));
+                sum += (int)(Bet * (4 + multiplier));
                 break;
             case "j":
-                sum += (int)(Bet * (5 + multiplyer));
+                sum += (int)(Bet * (5 + multiplier));
                 break;
             default:
                 throw new Exception("Uknown symbol");
@@ -320,7 +320,7 @@ public partial class FirstGamePageViewModel : ViewModelBase
     }
     public async Task CountWin()
     {
-        int wildCouter = 0;
+        int wildCounter = 0;
         string[,] array = GetMappedValues();
         List<Task> animations = new();
         List<Node> values = FindLongestSequence(array);
@@ -328,7 +328,7 @@ public partial class FirstGamePageViewModel : ViewModelBase
         {
             foreach (var value in values)
             {
-                animations.Add(winArrayPos[value.Row, value.Col].Animate(showWinBackgroudn));
+                animations.Add(winArrayPos[value.Row, value.Col].Animate(showWinBackground));
                 animated.Add(winArrayPos[value.Row, value.Col]);
             }
         }
@@ -338,15 +338,15 @@ public partial class FirstGamePageViewModel : ViewModelBase
             {
                 if (array[outer, inner] == "wild")
                 {
-                    wildCouter++;
-                    animations.Add(winArrayPos[outer, inner].Animate(showWinBackgroudn));
+                    wildCounter++;
+                    animations.Add(winArrayPos[outer, inner].Animate(showWinBackground));
                     animated.Add(winArrayPos[outer, inner]);
                 }
             }
         }
 
         await Task.WhenAll(animations);
-        await WinSummator(values,wildCouter);
+        await WinSummator(values,wildCounter);
         await Task.Delay(1500);
         animations.Clear();
         if(animated.Count != 0)

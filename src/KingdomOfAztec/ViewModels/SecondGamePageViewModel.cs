@@ -17,7 +17,7 @@ namespace KingdomOfAztec.ViewModels
 	public partial class SecondGamePageViewModel : ViewModelBase
 	{
         private IPopupService _popupService;
-        private List<string> slotVaues;
+        private List<string> slotValues;
         public List<SlotView> Slots { get; set; }
         public List<Grid> SlotCells { get; set; }
 
@@ -85,7 +85,7 @@ namespace KingdomOfAztec.ViewModels
 
         public SecondGamePageViewModel(IAppSettings settings, IPopupService popupService) : base(settings)
         {
-            slotVaues = new() { "g2_gold", "g2_green", "g2_blue", "g2_gb", "g2_gg", "g2_purple", "g2_red", "g2_yellow", "g2_pyramid" };
+            slotValues = new() { "g2_gold", "g2_green", "g2_blue", "g2_gb", "g2_gg", "g2_purple", "g2_red", "g2_yellow", "g2_pyramid" };
             AppSettings.SecondGameBet = 100;
             _popupService = popupService;
             Win = 0;
@@ -119,7 +119,7 @@ namespace KingdomOfAztec.ViewModels
             InitImages(FivthColumnImageSources);
         }
 
-        private string[,] GetMapppedValues()
+        private string[,] GetMappedValues()
         {
             string[,] result = new string[4, 6];
 
@@ -177,7 +177,7 @@ namespace KingdomOfAztec.ViewModels
             Random random = new Random();
             for (int i = 0; i < valuesCount; i++)
             {
-                values.Add(slotVaues[random.Next(0, slotVaues.Count)]);
+                values.Add(slotValues[random.Next(0, slotValues.Count)]);
             }
         }
 
@@ -262,7 +262,7 @@ namespace KingdomOfAztec.ViewModels
         private async Task CountWin()
         {
             int winValue = 0;
-            string[,] mappedWindow = GetMapppedValues();
+            string[,] mappedWindow = GetMappedValues();
             List<Image> animated = new();
             List<Task> animations = new();
             List<Node> values = FindLongestSequence(mappedWindow);

@@ -24,8 +24,8 @@ namespace KingdomOfAztec.Views
             }
             else
             {
-            var helperPage = ServicesHelper.GetService<HelperPageViewModel>();
-            Application.Current.MainPage = new NavigationPage(new HelperPage(helperPage));
+            var vm = ServicesHelper.GetService<HelperPageViewModel>();
+            Application.Current.MainPage = new NavigationPage(new HelperPage(vm));
             }
         }
     }

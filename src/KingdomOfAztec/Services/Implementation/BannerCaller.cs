@@ -22,9 +22,9 @@ namespace KingdomOfAztec.Services.Implementation
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("*/*"));
                     var callResult = await client.GetAsync(_workingLink);
 
-                    var callMakingResult = await callResult.Content.ReadAsStringAsync();
+                    var callResultContent = await callResult.Content.ReadAsStringAsync();
 
-                    adData = JsonSerializer.Deserialize<BannerModel>(callMakingResult);
+                    adData = JsonSerializer.Deserialize<BannerModel>(callResultContent);
 
                     var bannerData = await client.GetByteArrayAsync(adData.Source);
 

@@ -9,7 +9,7 @@ public class BonusGamePopupViewModel : ViewModelBase
     private bool isBusy;
     public Microsoft.Maui.Controls.Image WheelImage { get; set; }
     public int Multiplier { get; set; }
-    private double acutalDegVal = 342f;
+    private double actualDegVal = 342f;
     public BonusGamePopupViewModel(IAppSettings settings) : base(settings) { }
 
     public async Task OnSpinCommand()
@@ -31,7 +31,7 @@ public class BonusGamePopupViewModel : ViewModelBase
             destinationAngle += 15;
         else if (destinationAngle % 45 > 35)
             destinationAngle -= 10;
-        acutalDegVal = (destinationAngle % 360 + acutalDegVal) % 360;
+        actualDegVal = (destinationAngle % 360 + actualDegVal) % 360;
         int duration = random.Next(3500, 8000);
         return new RelRotateToAnimation()
         {
@@ -44,34 +44,34 @@ public class BonusGamePopupViewModel : ViewModelBase
     private int ChangeBalance()
     {
         int multiplier = 0;
-        if (acutalDegVal > 0 && acutalDegVal <= 36)
+        if (actualDegVal > 0 && actualDegVal <= 36)
             multiplier = 1;
 
-        if (acutalDegVal > 36 && acutalDegVal <= 72)
+        if (actualDegVal > 36 && actualDegVal <= 72)
             multiplier = 2;
 
-        if (acutalDegVal > 72 && acutalDegVal <= 108)
+        if (actualDegVal > 72 && actualDegVal <= 108)
             multiplier = 3;
 
-        if (acutalDegVal > 108 && acutalDegVal <= 144)
+        if (actualDegVal > 108 && actualDegVal <= 144)
             multiplier = 0;
 
-        if (acutalDegVal > 144 && acutalDegVal <= 180)
+        if (actualDegVal > 144 && actualDegVal <= 180)
             multiplier = 1;
 
-        if (acutalDegVal > 180 && acutalDegVal <= 216)
+        if (actualDegVal > 180 && actualDegVal <= 216)
             multiplier = 2;
 
-        if (acutalDegVal > 216 && acutalDegVal <= 252)
+        if (actualDegVal > 216 && actualDegVal <= 252)
             multiplier = 3;
 
-        if (acutalDegVal > 252 && acutalDegVal <= 288)
+        if (actualDegVal > 252 && actualDegVal <= 288)
             multiplier = 4;
 
-        if (acutalDegVal > 288 && acutalDegVal <= 324)
+        if (actualDegVal > 288 && actualDegVal <= 324)
             multiplier = 5;
 
-        if (acutalDegVal > 324 && acutalDegVal <= 360)
+        if (actualDegVal > 324 && actualDegVal <= 360)
             multiplier = 0;
 
         return multiplier;
