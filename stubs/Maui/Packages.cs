@@ -120,7 +120,7 @@ namespace epj.ProgressBar.Maui
         public float Progress { get => (float)GetValue(ProgressProperty); set => SetValue(ProgressProperty, value); }
     }
 
-    public static class MauiAppBuilderExtensions
+    public static class Registration
     {
         public static MauiAppBuilder UseProgressBar(this MauiAppBuilder builder) => builder;
     }
